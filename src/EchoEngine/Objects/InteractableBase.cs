@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace EchoEngine.Objects;
+
+public interface IInteractableObject
+{
+    /// <summary>
+    /// The hit is passed by readonly reference, so implementers cannot modify the caller's
+    /// RaycastHit.
+    /// </summary>
+    public void OnInteract(in RaycastHit hitInfo, Player.PlayerController user);
+}
+
+public delegate void OnInteractObject();
