@@ -1,9 +1,9 @@
-using TutorialLevel.Scripts.Sound;
+using Actions;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
 using UnityEngine.UIElements.Experimental;
-using Action = TutorialLevel.Scripts.Helpers.Action;
+using Action = Actions.Action;
 
 /// <summary>
 /// Settings panel shown over a host title document; fades its root in and out and lets keyboard or

@@ -1,10 +1,10 @@
 using System;
-using TutorialLevel.Scripts.Sound;
+using Actions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 using UnityEngine.InputSystem;
-using Action = TutorialLevel.Scripts.Helpers.Action;
+using Action = Actions.Action;
 
 /// <summary>
 /// Help panel that can open over either the pause menu or the title screen; closing it returns

@@ -1,4 +1,3 @@
-using TutorialLevel.Scripts.Sound;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;

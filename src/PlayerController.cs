@@ -1,3 +1,4 @@
+using EchoEngine.Objects;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.InputSystem;

@@ -1,3 +1,4 @@
+using EchoEngine.Objects;
 using UnityEngine;
 
 public class PressurePad : MonoBehaviour

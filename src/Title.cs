@@ -1,3 +1,4 @@
+using Actions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.InputSystem;

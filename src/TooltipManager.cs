@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Actions;
 using UnityEngine;
 using UnityEngine.UIElements;
 

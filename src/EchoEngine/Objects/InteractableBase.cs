@@ -8,7 +8,7 @@ public interface IInteractableObject
     /// The hit is passed by readonly reference, so implementers cannot modify the caller's
     /// RaycastHit.
     /// </summary>
-    public void OnInteract(in RaycastHit hitInfo, Player.PlayerController user);
+    public void OnInteract(in RaycastHit hitInfo, PlayerController user);
 }
 
 public delegate void OnInteractObject();
