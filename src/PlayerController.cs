@@ -212,10 +212,10 @@ public class PlayerController : MonoBehaviour
             // Apply additional upward force for faster upward movement
             if (rBody.velocity.y > 0)
             {
-                // In reversed gravity the same downward kick is applied while moving up, which is
+                // In reversed gravity the same kick, pointing up, is applied while moving up, which is
                 // the "falling" direction there. It is only added on top of the gravity-like force
                 // that FixedUpdate applies with ReverseGravSpeed.
-                rBody.velocity += 1.25f * Physics.gravity.y * Time.fixedDeltaTime * Vector3.up;
+                rBody.velocity -= 1.25f * Physics.gravity.y * Time.fixedDeltaTime * Vector3.up;
             }
         }
 

@@ -41,9 +41,8 @@ public class RespawnTracker : MonoBehaviour
         else
         {
             transform.position = _position;
-            // Even without cameraRotation the stored rotation goes to the child camera, so a child
-            // Camera is still required.
-            GetComponentInChildren<Camera>().transform.rotation = _rotation;
+            // Without cameraRotation the stored rotation is this object's own, so no camera is needed.
+            transform.rotation = _rotation;
         }
         if (!TryGetComponent(out Rigidbody rigidbody)) return;
         rigidbody.velocity = Vector3.zero;
