@@ -137,7 +137,7 @@ namespace UnityEngine
             }
         }
 
-        private static float Wrap(float degrees) => degrees < 0f ? degrees + 360f : degrees;
+        private static float Wrap(float degrees) => degrees < 0f ? degrees + 360f : degrees + 0f;
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,

@@ -13,6 +13,7 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
+        public override string ToString() => value.ToString();
     }
 
     public struct Ray
