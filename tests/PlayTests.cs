@@ -215,7 +215,10 @@ public class PlayTests : Game
     public void FootstepsRepeatEvery061Seconds()
     {
         Level();
-        Do("hold w 32");
+        VirtualDevice.Press("w");
+        Frames(31);
+        Assert.Equal(1, Count("sound walk 1"));
+        Frames(1);
         Assert.Equal(2, Count("sound walk 1"));
     }
 
