@@ -17,7 +17,8 @@ public class ScreenTests : Game
         var title = Get<Title>("Title");
         Do("press downArrow");
         Assert.Same(title.play, Focused);
-        Assert.Equal(1, Count("sound hover 1"));
+        Do("hover credits");
+        Assert.Equal(2, Count("sound hover 1"));
         Do("press upArrow");
         Assert.Same(title.exit, Focused);
         foreach (var (downs, scene) in new[] { (1, "Tutorial Level"), (2, "Level Select"), (5, "Credits") })
