@@ -132,7 +132,13 @@ namespace UnityEngine
 
         internal static void Destroy(Object obj)
         {
-            if (obj is Component component) obj = component.gameObject;
+            if (obj is Component component)
+            {
+                if (component is MonoBehaviour b && b.awoken && b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnDisable");
+                component.destroyed = true;
+                component.gameObject.components.Remove(component);
+                return;
+            }
             if (!(obj is GameObject go) || go.destroyed) return;
             var subtree = go.transform.SelfAndDescendants().ToList();
             Switched(subtree.Where(t => t.gameObject.activeInHierarchy), Enumerable.Empty<Transform>());
