@@ -1,7 +1,5 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
@@ -71,12 +69,4 @@ public abstract class Game
         UnityEngine.Object.FindFirstObjectByType<UIDocument>().rootVisualElement.focusController.focusedElement;
 
     protected static int Count(string prefix) => Engine.Output.Count(l => l.StartsWith(prefix));
-
-    protected static T Field<T>(object target, string name)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-            if (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo field)
-                return (T)field.GetValue(target);
-        throw new MissingFieldException(name);
-    }
 }
