@@ -104,17 +104,16 @@ public static class Program
         }
     }
 
-    private static void ShowElements(VisualElement parent, string indent)
+    // The element on its own line, with its children under it.
+    private static void ShowElements(VisualElement e, string indent)
     {
-        foreach (var e in parent.Children())
-        {
-            string text = e is TextElement t ? $" text=\"{t.text}\"" : "";
-            string value = e is Slider s ? $" value={Format(s.value)}" : "";
-            string focus = e.focusController?.focusedElement == e ? " focused" : "";
-            string enabled = e.enabledInHierarchy ? "" : " disabled";
-            Console.WriteLine($"{indent}{e.GetType().Name} {e.name}{text}{value} opacity={Format(e.style.opacity.value)}{focus}{enabled}");
-            ShowElements(e, indent + "  ");
-        }
+        string text = e is TextElement t ? $" text=\"{t.text}\"" : "";
+        string value = e is Slider s ? $" value={Format(s.value)}" : "";
+        string position = e.transform.position == Vector3.zero ? "" : $" position={e.transform.position}";
+        string focus = e.focusController?.focusedElement == e ? " focused" : "";
+        string enabled = e.enabledInHierarchy ? "" : " disabled";
+        Console.WriteLine($"{indent}{e.GetType().Name} {e.name}{text}{value}{position} opacity={Format(e.style.opacity.value)}{focus}{enabled}");
+        foreach (var child in e.Children()) ShowElements(child, indent + "  ");
     }
 
     private static string Format(object value) => value switch
