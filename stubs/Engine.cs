@@ -286,17 +286,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         /// <summary>The scene is loaded after the current frame, as the host builds it.</summary>
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
-
-        public static Scene GetActiveScene() => new Scene { name = Engine.ActiveScene };
     }
 }
 

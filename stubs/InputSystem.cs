@@ -45,8 +45,6 @@ namespace UnityEngine.InputSystem
             if (binding != null) bindings.Add(binding);
         }
 
-        public void AddBinding(string path) => bindings.Add(path);
-
         public CompositeSyntax AddCompositeBinding(string composite)
         {
             var parts = new Dictionary<string, string>();

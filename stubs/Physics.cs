@@ -108,7 +108,6 @@ namespace UnityEngine
     public class CapsuleCollider : Collider
     {
         public float height = 2f;
-        public float radius = 0.5f;
     }
 
     public class Rigidbody : Component

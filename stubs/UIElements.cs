@@ -232,6 +232,6 @@ namespace UnityEngine.UIElements
 
 namespace UnityEngine.UIElements.Experimental
 {
-    // Declared so that scripts importing the namespace compile; nothing in it is used.
-    public static class Easing { }
+    // Declared so that scripts importing the namespace compile; a namespace without a type is not seen.
+    internal static class Declared { }
 }
