@@ -126,11 +126,15 @@ public class TooltipManager : MonoBehaviour
         nextId = id;
     }
     /// <summary>
-    /// Exits are ignored unless they are for the tooltip currently shown, so leaving an old area
-    /// cannot hide a newer hint.
+    /// Exits drop a pending request for the same tooltip, and are otherwise ignored unless they are
+    /// for the tooltip currently shown, so leaving an old area cannot hide a newer hint.
     /// </summary>
     public void KillTooltip(int id)
     {
+        //That tooltip is waiting to be shown
+        if(id == nextId)
+            nextId = invalidId;
+
         //That tooltip is not being worked on
         if(id != workId)
             return;
