@@ -15,7 +15,8 @@ public class UiSoundController : MonoBehaviour
 
     private void Update()
     {
-        // Applied every frame so a changed setting takes effect at once.
+        // Applied every frame so a changed setting takes effect at once; the one-shots below add
+        // no scale of their own, so they play at this volume.
         audioSource.volume = Settings.SeNormVolume;
     }
 
@@ -25,7 +26,7 @@ public class UiSoundController : MonoBehaviour
     /// </summary>
     private void OnValidate() => audioSource = GetComponent<AudioSource>();
 
-    public void PlayHoverSound() => audioSource.PlayOneShot(hoverAudioClip, Settings.SeNormVolume);
+    public void PlayHoverSound() => audioSource.PlayOneShot(hoverAudioClip);
 
     public void PlayAnyClickSound()
     {
@@ -34,8 +35,7 @@ public class UiSoundController : MonoBehaviour
         var randomIndexClips = Random.Range(0, clickAudioClip.Count);
         
         audioSource.PlayOneShot(
-            clickAudioClip[randomIndexClips],
-            Settings.SeNormVolume);
+            clickAudioClip[randomIndexClips]);
     }
     
     public void PlayAnySelectSound()
@@ -43,11 +43,10 @@ public class UiSoundController : MonoBehaviour
         var randomIndexClips = Random.Range(0, selectAudioClip.Count);
 
         audioSource.PlayOneShot(
-            selectAudioClip[randomIndexClips],
-            Settings.SeNormVolume);
+            selectAudioClip[randomIndexClips]);
     }
     
-    public void PlayResumeSound() => audioSource.PlayOneShot(resumeAudioClip, Settings.SeNormVolume);
-    public void PlayPauseSound() =>  audioSource.PlayOneShot(pauseAudioClip, Settings.SeNormVolume);
-    public void PlayExitSound() =>  audioSource.PlayOneShot(exitAudioClip, Settings.SeNormVolume);
+    public void PlayResumeSound() => audioSource.PlayOneShot(resumeAudioClip);
+    public void PlayPauseSound() =>  audioSource.PlayOneShot(pauseAudioClip);
+    public void PlayExitSound() =>  audioSource.PlayOneShot(exitAudioClip);
 }

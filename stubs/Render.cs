@@ -49,7 +49,7 @@ namespace UnityEngine
         public float pitch = 1f;
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) =>
-            Engine.Print(string.Format(CultureInfo.InvariantCulture, "sound {0} {1:0.##}", clip.name, volumeScale));
+            Engine.Print(string.Format(CultureInfo.InvariantCulture, "sound {0} {1:0.##}", clip.name, volume * volumeScale));
     }
 }
 

@@ -215,6 +215,13 @@ public class ScreenTests : Game
         Do("trigger exit Player HintJump");
         Frames(30);
         Assert.Equal(0f, label.style.opacity.value);
+        Do("trigger enter Player HintJump");
+        Frames(30);
+        Do("trigger enter Player HintDimension");
+        Frames(5);
+        Do("trigger exit Player HintDimension");
+        Frames(60);
+        Assert.Equal(0f, label.style.opacity.value);
     }
 
     [Fact]
@@ -250,6 +257,7 @@ public class ScreenTests : Game
     {
         Open("Title Screen");
         Settings.SeVolume = 50;
+        Frames(1);
         var sounds = Get<UiSoundController>("UiSounds");
         sounds.PlayHoverSound();
         sounds.PlayAnyClickSound();
@@ -259,7 +267,5 @@ public class ScreenTests : Game
         sounds.PlayExitSound();
         string[] expected = { "sound hover 0.5", "sound click 0.5", "sound select 0.5", "sound pause 0.5", "sound resume 0.5", "sound exit 0.5" };
         Assert.Equal(expected, Engine.Output.TakeLast(6));
-        Frames(1);
-        Assert.Equal(0.5f, Get<AudioSource>("UiSounds").volume);
     }
 }
