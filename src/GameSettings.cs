@@ -73,12 +73,12 @@ public class GameSettings : MonoBehaviour
     {
         actions.Update(Time.deltaTime);
         var scrollInput = inputController.UI.Scroll.ReadValue<Vector2>();
-        // Horizontal scroll always drives the music slider, whichever element has focus, and sets
-        // its value to the raw scroll amount rather than adding to it.
+        // Horizontal scroll always drives the music slider, whichever element has focus, and adds
+        // the scroll amount to its value.
         if (scrollInput.x != 0)
         {
             currSlider = BGMslider;
-            currSlider.value = inputController.UI.Scroll.ReadValue<Vector2>().x;
+            currSlider.value += inputController.UI.Scroll.ReadValue<Vector2>().x;
         }
     }
 
