@@ -107,6 +107,9 @@ public class PlayerController : MonoBehaviour
     private void OnDisable()
     {
         inputController.Disable();
+        jumpInputAction.performed -= Jump;
+        changeDimensionInputAction.performed -= ChangeDimension;
+        useInputAction.performed -= Use;
     }
 
     void OnValidate()
