@@ -267,5 +267,6 @@ public class ScreenTests : Game
         sounds.PlayExitSound();
         string[] expected = { "sound hover 0.5", "sound click 0.5", "sound select 0.5", "sound pause 0.5", "sound resume 0.5", "sound exit 0.5" };
         Assert.Equal(expected, Engine.Output.TakeLast(6));
+        Assert.Equal(0.5f, Get<AudioSource>("UiSounds").volume);
     }
 }
