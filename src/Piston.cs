@@ -40,9 +40,9 @@ public class Piston : MonoBehaviour, IInteractableObject
             case PistonState.Extend:
                 // Lerp clamps its third argument to 0..1, so _rate lands on exactly 1 and the
                 // equality check below can end the extend phase.
-                _rate = Mathf.Lerp(0f, 1, _rate + _speed * Time.deltaTime);
+                _rate = Mathf.Lerp(_retractRate, _extendRate, _rate + _speed * Time.deltaTime);
                 UpdateObject();
-                if (_rate == 1)
+                if (_rate == _extendRate)
                 {
                     _state = PistonState.Extended;
                 }
@@ -50,9 +50,9 @@ public class Piston : MonoBehaviour, IInteractableObject
             
             case PistonState.Retract:
                 // Clamping makes _rate reach exactly 0, so the retract phase can finish.
-                _rate = Mathf.Lerp(0f, 1, _rate - _speed * Time.deltaTime);
+                _rate = Mathf.Lerp(_retractRate, _extendRate, _rate - _speed * Time.deltaTime);
                 UpdateObject();
-                if(_rate == 0)
+                if(_rate == _retractRate)
                 {
                     _state = PistonState.Retracted;
                 }
