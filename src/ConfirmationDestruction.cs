@@ -75,12 +75,12 @@ public class ConfirmationDestruction : MonoBehaviour
         {
             // The first document found carrying Pause or Title becomes the host; with neither in
             // the scene, hostDoc keeps its previous value.
-            if (document.TryGetComponent(out Pause comp))
+            if (document.TryGetComponent(out Pause _))
             {
                 hostDoc = document;
                 break;
             }
-            else if (document.TryGetComponent(out Title comp2))
+            else if (document.TryGetComponent(out Title _))
             {
                 hostDoc = document;
                 break;
@@ -171,7 +171,7 @@ public class ConfirmationDestruction : MonoBehaviour
 
     private void OnYesButtonClicked()
     {
-        if (hostDoc.TryGetComponent(out Pause comp))
+        if (hostDoc.TryGetComponent(out Pause _))
         {
             Hide();
             // Time scale goes back to 1 before loading the title, since a paused game leaves it

@@ -498,7 +498,7 @@ public class PlayerController : MonoBehaviour
     }
     void OnTriggerEnter(Collider other)
     {
-        if (other.TryGetComponent(out DimensionBox dimensionBox))
+        if (other.TryGetComponent(out DimensionBox _))
         {
             canChangeDimension = false;
         }
@@ -506,7 +506,7 @@ public class PlayerController : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (other.TryGetComponent(out DimensionBox dimensionBox))
+        if (other.TryGetComponent(out DimensionBox _))
         {
             canChangeDimension = true;
         }

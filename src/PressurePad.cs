@@ -42,8 +42,8 @@ public class PressurePad : MonoBehaviour
 
     private bool IsValidPressureObject(GameObject other)
     {
-        if (other.TryGetComponent<PlayerController>(out var player)) return true;
-        if (other.TryGetComponent<Crate>(out var crate)) return true;
+        if (other.TryGetComponent<PlayerController>(out _)) return true;
+        if (other.TryGetComponent<Crate>(out _)) return true;
         return false;
     }
 }
